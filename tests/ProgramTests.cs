@@ -7,19 +7,38 @@ namespace EZAppInstaller.Tests
 {
     public class ProgramTests
     {
-        const string Echo = "<command><executable>sh</executable><arguments>-c \"echo {0} >> out.txt\"</arguments>{1}</command>";
+        // Two commands that leave a mark in out.txt, the first with a delay and the second with none
+        const string Commands =
+            "<commands>" +
+            "<command><executable>sh</executable><arguments>-c \"echo one >> out.txt\"</arguments><delayInSeconds>1</delayInSeconds></command>" +
+            "<command><executable>sh</executable><arguments>-c \"echo two >> out.txt\"</arguments></command>" +
+            "</commands>";
 
         // Starts the built program in a new empty folder and returns what it printed
-        static string Run(bool commands, bool fileAtLog, out string folder)
+        static string Run(bool withCommands, bool fileAtLogDirectory, out string folder)
         {
             folder = Directory.CreateTempSubdirectory().FullName;
-            if (commands)
-                File.WriteAllText(folder + "/commands.xml", "<commands>" + string.Format(Echo, "one", "<delayInSeconds>1</delayInSeconds>") + string.Format(Echo, "two", "") + "</commands>");
-            if (fileAtLog)
+            if (withCommands)
+            {
+                File.WriteAllText(folder + "/commands.xml", Commands);
+            }
+            if (fileAtLogDirectory)
+            {
                 File.WriteAllText(folder + @"/C:\AppDeploymentLogs", "");
-            var start = new ProcessStartInfo("dotnet", AppContext.BaseDirectory + "EZAppInstaller.dll") { WorkingDirectory = folder, RedirectStandardOutput = true };
-            using (var process = Process.Start(start))
-                return process.StandardOutput.ReadToEnd();
+            }
+
+            var processStartInfo = new ProcessStartInfo("dotnet", AppContext.BaseDirectory + "EZAppInstaller.dll")
+            {
+                WorkingDirectory = folder,
+                RedirectStandardOutput = true
+            };
+
+            using (var process = Process.Start(processStartInfo))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
         }
 
         [Fact]
