@@ -56,9 +56,16 @@ namespace EZAppInstaller
                     using (var process = new Process())
                     {
                         process.StartInfo = processStartInfo;
-                        process.Start();
-                        process.StandardOutput.ReadToEnd();
-                        process.WaitForExit();
+                        try
+                        {
+                            process.Start();
+                            process.StandardOutput.ReadToEnd();
+                            process.WaitForExit();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine($"Error running command: {executable}\n{ex.Message}");
+                        }
                     }
 
                     // Add delay after each command

@@ -7,9 +7,10 @@ namespace EZAppInstaller.Tests
 {
     public class ProgramTests
     {
-        // Two commands that leave a mark in out.txt, the first with a delay and the second with none
+        // A program that does not exist, then two commands that leave a mark in out.txt, the first with a delay and the second with none
         const string Commands =
             "<commands>" +
+            "<command><executable>no-such-program</executable></command>" +
             "<command><executable>sh</executable><arguments>-c \"echo one >> out.txt\"</arguments><delayInSeconds>1</delayInSeconds></command>" +
             "<command><executable>sh</executable><arguments>-c \"echo two >> out.txt\"</arguments></command>" +
             "</commands>";
@@ -47,6 +48,7 @@ namespace EZAppInstaller.Tests
             string output = Run(true, false, out string folder);
             Assert.Equal("one\ntwo\n", File.ReadAllText(folder + "/out.txt"));
             Assert.Single(output.Split('\n'), line => line == "Waiting for 1 seconds...");
+            Assert.Contains("Error running command: no-such-program", output);
             Assert.True(Directory.Exists(folder + @"/C:\AppDeploymentLogs"));
         }
 
